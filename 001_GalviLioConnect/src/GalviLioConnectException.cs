@@ -1,0 +1,11 @@
+using System;
+
+namespace GalviLioConnect
+{
+    public class GalviLioConnectException : Exception
+    {
+        public GalviLioConnectException(string message) : base(message)
+        {
+        }
+    }
+}
