@@ -9,7 +9,9 @@ static class Program {
 	/// </summary>
 	[STAThread]
 	private static void Main() {
+#if NETCOREAPP
         Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
 		// Blocks until the settings window closes; the server dialog is opened from there.

@@ -763,6 +763,7 @@ namespace CalneVex
             }
             serverListView.Focus();
             buttonReload.Enabled = true;
+            buttonSave.Enabled = true;
         }
         private void EnableServerButtons(bool enable)
         {

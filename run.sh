@@ -1,0 +1,41 @@
+#!/usr/bin/env bash
+# Installs what is missing, builds, and runs one part under Mono:
+#   bash run.sh test     every test, ending with "N passed, N failed"
+#   bash run.sh start    the configurator (CalneVex)
+#   bash run.sh example  the LiveConnect stand-in and the library's example
+set -euo pipefail
+cd "$(dirname "$0")"
+root=$(pwd)
+
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v cupsd >/dev/null || ! command -v xmessage >/dev/null; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel libmono-system-windows-forms4.0-cil xvfb x11-utils cups cups-client >/dev/null
+fi
+dotnet build GalviLio.slnx -nologo -v q
+pgrep -x cupsd >/dev/null || cupsd
+install -m 755 stubs/GalviLioPrint/GalviLioPrint /etc/init.d/GalviLioPrint
+
+# Paths with backslashes, and the Windows programs that the configurator starts, reach their stand-ins.
+export MONO_IOMAP=all SystemRoot="$root/stubs/windows" PATH="$root/stubs/windows:$PATH"
+display() {
+  if [ -n "${DISPLAY:-}" ]; then "$@"; else xvfb-run -a -s "-screen 0 1280x1024x24" "$@"; fi
+}
+
+case "${1:-}" in
+  start)
+    display mono 002_CalneVex/bin/Debug/net48/CalneVex.exe
+    ;;
+  test)
+    packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+    results=$(mktemp)
+    status=0
+    display mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -parallel none -noappdomain -xml "$results" || status=$?
+    attribute() { grep -o "<assembly [^>]*" "$results" | grep -o " $1=\"[0-9]*\"" | grep -o "[0-9]*" || echo 0; }
+    echo "$(attribute passed) passed, $(( $(attribute failed) + $(attribute errors) )) failed"
+    exit $status
+    ;;
+  *)
+    echo "usage: bash run.sh test|start|example"
+    exit 2
+    ;;
+esac

@@ -1,0 +1,53 @@
+// Stand-in for System.ServiceProcess.ServiceController: Mono has no Windows service control
+// manager, so the work goes to Debian's own service scripts, /etc/init.d/<ServiceName>.
+using System.Diagnostics;
+using System.IO;
+
+namespace System.ServiceProcess
+{
+    public enum ServiceControllerStatus
+    {
+        Stopped = 1,
+        StartPending = 2,
+        StopPending = 3,
+        Running = 4,
+        ContinuePending = 5,
+        PausePending = 6,
+        Paused = 7
+    }
+
+    public class ServiceController
+    {
+        public string ServiceName { get; set; }
+
+        public ServiceControllerStatus Status
+        {
+            get { return RunScript("status") == 0 ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped; }
+        }
+
+        public void Start()
+        {
+            if (RunScript("start") != 0)
+                throw new InvalidOperationException("Cannot start service " + ServiceName + " on computer '.'.");
+        }
+
+        public void Stop()
+        {
+            if (RunScript("stop") != 0)
+                throw new InvalidOperationException("Cannot stop " + ServiceName + " service on computer '.'.");
+        }
+
+        private int RunScript(string command)
+        {
+            string script = "/etc/init.d/" + ServiceName;
+            if (!File.Exists(script))
+                throw new InvalidOperationException("Service " + ServiceName + " was not found on computer '.'.");
+            var startInfo = new ProcessStartInfo(script, command) { UseShellExecute = false };
+            using (Process process = Process.Start(startInfo))
+            {
+                process.WaitForExit();
+                return process.ExitCode;
+            }
+        }
+    }
+}
