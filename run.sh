@@ -13,6 +13,7 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command
 fi
 dotnet build GalviLio.slnx -nologo -v q
 pgrep -x cupsd >/dev/null || cupsd
+for _ in $(seq 50); do lpstat -r 2>/dev/null | grep -q 'is running' && break; sleep 0.2; done
 install -m 755 stubs/GalviLioPrint/GalviLioPrint /etc/init.d/GalviLioPrint
 
 # Paths with backslashes, and the Windows programs that the configurator starts, reach their stand-ins.

@@ -619,7 +619,7 @@ namespace CalneVex
                                 }
                                 if (property.Name.Equals("Color"))
                                 {
-                                    propertyValue = propertyValue.Equals("1") ? "Supported" : "Not Supported";
+                                    propertyValue = propertyValue.Equals("2") ? "Supported" : "Not Supported";
                                 }
                                 propertyItem.SubItems.Add(propertyValue);
                                 propertiesListView.Items.Add(propertyItem);

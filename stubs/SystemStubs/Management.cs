@@ -68,17 +68,16 @@ namespace System.Management
         {
             Match query = Regex.Match(queryString, @"^\s*SELECT\s+(.+?)\s+FROM\s+(\w+)(?:\s+WHERE\s+Name\s*=\s*'((?:[^'\\]|\\.)*)')?\s*$", RegexOptions.IgnoreCase);
             if (!query.Success || !query.Groups[2].Value.Equals("Win32_PrinterConfiguration", StringComparison.OrdinalIgnoreCase))
-                throw new ManagementException("Invalid class ");
+                throw new ManagementException("Invalid class");
             string[] selected = query.Groups[1].Value.Trim() == "*" ? AllProperties : query.Groups[1].Value.Split(',').Select(p => p.Trim()).ToArray();
+            string[] known = (Run("lpstat", "-e") ?? "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
             IEnumerable<string> printers = query.Groups[3].Success
-                ? new[] { Regex.Replace(query.Groups[3].Value, @"\\(.)", "$1") }
-                : (Run("lpstat", "-e") ?? "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                ? known.Where(p => p == Regex.Replace(query.Groups[3].Value, @"\\(.)", "$1"))
+                : known;
             var collection = new ManagementObjectCollection();
             foreach (string printer in printers)
             {
                 Dictionary<string, object> values = PrinterConfiguration(printer);
-                if (values == null)
-                    continue;
                 var printerConfiguration = new ManagementObject();
                 foreach (string name in selected)
                     printerConfiguration.Properties.Add(new PropertyData(name, values.TryGetValue(name, out object value) ? value : null));
@@ -91,12 +90,10 @@ namespace System.Management
         {
         }
 
-        /// <summary>Maps the printer's CUPS options to Win32_PrinterConfiguration; null when CUPS does not know it.</summary>
+        /// <summary>Maps the printer's CUPS options to Win32_PrinterConfiguration.</summary>
         private static Dictionary<string, object> PrinterConfiguration(string printer)
         {
-            string output = Run("lpoptions", "-p \"" + printer.Replace("\"", "\\\"") + "\"");
-            if (output == null)
-                return null;
+            string output = Run("lpoptions", "-p \"" + printer.Replace("\"", "\\\"") + "\"") ?? "";
             var options = new Dictionary<string, string>();
             foreach (Match option in Regex.Matches(output, @"([^\s=]+)=('[^']*'|\S*)"))
                 options[option.Groups[1].Value] = option.Groups[2].Value.Trim('\'');
