@@ -35,6 +35,19 @@ case "${1:-}" in
     echo "$(attribute passed) passed, $(( $(attribute failed) + $(attribute errors) )) failed"
     exit $status
     ;;
+  example)
+    # The stand-in hands each job out once, so it works on a copy of its data folder.
+    port=${LIVECONNECT_PORT:-8443}
+    work=$(mktemp -d)
+    cp -r stubs/LiveConnect/data "$work/data"
+    dotnet stubs/LiveConnect/bin/Debug/net10.0/LiveConnect.dll "$port" "$work/data" &
+    server=$!
+    trap 'kill $server' EXIT
+    until (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; do sleep 0.2; done
+    mono 001_GalviLioConnect/example/bin/Debug/net48/Example.exe "127.0.0.1:$port" PS01 example-key "$work/jobs" scanner1
+    echo "Jobs in the storage folder, and what the stand-in stored:"
+    find "$work/jobs" "$work/data/jobs" "$work/data/galvilio/batches" -type f
+    ;;
   *)
     echo "usage: bash run.sh test|start|example"
     exit 2
