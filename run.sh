@@ -9,7 +9,7 @@ root=$(pwd)
 
 if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v cupsd >/dev/null || ! command -v xmessage >/dev/null; then
   apt-get update -qq
-  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel libmono-system-windows-forms4.0-cil xvfb x11-utils cups cups-client >/dev/null
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel libmono-system-windows-forms4.0-cil xvfb xauth x11-utils cups cups-client >/dev/null
 fi
 dotnet build GalviLio.slnx -nologo -v q
 pgrep -x cupsd >/dev/null || cupsd
