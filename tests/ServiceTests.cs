@@ -124,6 +124,25 @@ namespace Tests
         }
 
         [Fact]
+        public void KeepPrintFilesIsCheckedOnlyWhenTheWarningIsAccepted()
+        {
+            using (ServiceConf form = Ui.Open())
+            {
+                var keep = Ui.Get<CheckBox>(form, "KeepPrintFiles");
+                var messages = Ui.Answer(dialog => Ui.Press(dialog, "No"));
+                keep.Checked = true; // a click toggles the box, then raises Click
+                Ui.Click(form, "CheckBoxKeepPrintFiles_Click");
+                Assert.StartsWith("Warning: Only use this setting", messages.Single());
+                Assert.False(keep.Checked || Ui.Get<Button>(form, "buttonSave").Enabled);
+
+                Ui.Answer(dialog => Ui.Press(dialog, "Yes"));
+                keep.Checked = true; // a click toggles the box, then raises Click
+                Ui.Click(form, "CheckBoxKeepPrintFiles_Click");
+                Assert.True(keep.Checked && Ui.Get<Button>(form, "buttonSave").Enabled);
+            }
+        }
+
+        [Fact]
         public void RecentLogActivityShowsTheLastLinesOfTheWorkerLog()
         {
             File.WriteAllLines(Ui.LogFile, Enumerable.Range(1, 20).Select(i => "line " + i));

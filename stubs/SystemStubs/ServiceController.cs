@@ -18,11 +18,19 @@ namespace System.ServiceProcess
 
     public class ServiceController
     {
+        private ServiceControllerStatus? status;
+
         public string ServiceName { get; set; }
 
+        /// <summary>Read once and then kept, as Windows keeps it until Refresh.</summary>
         public ServiceControllerStatus Status
         {
-            get { return RunScript("status") == 0 ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped; }
+            get
+            {
+                if (status == null)
+                    status = RunScript("status") == 0 ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
+                return status.Value;
+            }
         }
 
         public void Start()
