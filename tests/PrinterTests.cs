@@ -142,6 +142,7 @@ namespace Tests
             finally
             {
                 Environment.SetEnvironmentVariable("SystemRoot", before);
+                Directory.Delete(systemRoot, true);
             }
         }
     }
