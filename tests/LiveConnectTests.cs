@@ -100,6 +100,17 @@ namespace Tests
         }
 
         [Fact]
+        public void GetJobsKeepsJobsOfTheSameFileNameApart()
+        {
+            server.Write("galvilio/print/S2/apikey", "k2");
+            server.Write("galvilio/print/S2/Q1/same.txt", "on Q1");
+            server.Write("galvilio/print/S2/Q2/same.txt", "on Q2");
+            var files = new List<GalviLioConnectPrinting.PrintFile>();
+            Assert.Null(server.Client("k2").GalviLioGetJobs("", "S2", "k2", Path.Combine(server.Data, "storage2"), ref files));
+            Assert.Equal(new[] { "on Q1", "on Q2" }, files.Select(f => File.ReadAllText(f.FileName)));
+        }
+
+        [Fact]
         public void GetJobsWithAWrongApiKeyReturnsTheServersMessage()
         {
             var files = new List<GalviLioConnectPrinting.PrintFile>();

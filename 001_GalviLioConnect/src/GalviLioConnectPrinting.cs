@@ -96,10 +96,10 @@ namespace GalviLioConnect
                     PrintFile printFile = new PrintFile();
                     byte[] decoded = Convert.FromBase64String(files[j].content.Replace("\n", ""));
 
-                    if (files[j].filename.ToString() != null)
+                    if (files[j].filename != null)
                     {
                         string sJobFileName = Path.GetFileName(files[j].filename.ToString());
-                        printFile.ShortFileName = printFile.FileName = DateTime.Now.ToString("HHmmss") + "-Job_" + printFile.FileName + sJobFileName;
+                        printFile.ShortFileName = printFile.FileName = DateTime.Now.ToString("HHmmss") + "-Job_" + files[j].printJobId + "_" + sJobFileName;
                         printFile.FileName = sStorageFolder + printFile.FileName;
                         File.WriteAllBytes(printFile.FileName, decoded);
                     }
