@@ -111,7 +111,10 @@ namespace Tests
         public void SaveWhileTheServiceRunsRestartsItWhenAnsweredYes()
         {
             File.WriteAllText(Ui.ConfigFile, Config);
+            // It takes four seconds to stop, and Start must wait for that.
+            Environment.SetEnvironmentVariable("GALVILIOPRINT_STOP_SECONDS", "4");
             new ServiceController { ServiceName = "GalviLioPrint" }.Start();
+            Environment.SetEnvironmentVariable("GALVILIOPRINT_STOP_SECONDS", null);
             using (ServiceConf form = Ui.Open())
             {
                 var messages = Ui.Answer(dialog => Ui.Press(dialog, "Yes"));

@@ -20,7 +20,9 @@ namespace Tests
         /// <summary>Each test starts with no config, no worker log and the service stopped.</summary>
         public static void Reset()
         {
-            new System.ServiceProcess.ServiceController { ServiceName = "GalviLioPrint" }.Stop();
+            var service = new System.ServiceProcess.ServiceController { ServiceName = "GalviLioPrint" };
+            service.Stop();
+            service.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
             Directory.CreateDirectory(Folder);
             File.Delete(ConfigFile);
             File.Delete(LogFile);

@@ -45,6 +45,7 @@ namespace CalneVex
         public List<String[]> serverList = new List<string[]>();
         private string myConfFile = "";
         private string myLoggingLevel = "Debug";
+        private bool badServiceShown = false;
         
 
         public ServiceConf()
@@ -324,7 +325,7 @@ namespace CalneVex
             {
                 // The same service name is used in the save, start and stop handlers. All four
                 // must agree.
-                ServiceController sc = new ServiceController { ServiceName = "GalviLioPrint" };
+                using ServiceController sc = new ServiceController { ServiceName = "GalviLioPrint" };
                 if (sc.Status.ToString() == "Running")
                 {
                     lblPrintServerStatus.Text = sc.Status.ToString();
@@ -358,7 +359,12 @@ namespace CalneVex
             } catch (Exception e)
             {
                 // Any failure reading the service, for example when it is not installed, shows the
-                // exception and closes the tool.
+                // exception once and closes the tool. Checks posted while the box is open return.
+                if (badServiceShown)
+                {
+                    return;
+                }
+                badServiceShown = true;
                 string sCaption = "Bad Service";
                 MessageBox.Show(e.ToString(), sCaption);
                 Application.Exit();
@@ -375,7 +381,12 @@ namespace CalneVex
           foreach (var file in di.GetFiles("*.*")) {
             // Age is measured from the file's creation time, not its last write.
             if (DateTime.UtcNow - file.CreationTimeUtc > TimeSpan.FromHours(2)) {
-              File.Delete(file.FullName);
+              // A file still in use is left for the next run.
+              try {
+                File.Delete(file.FullName);
+              }
+              catch (IOException) {
+              }
             }
           }
         }
@@ -406,11 +417,18 @@ namespace CalneVex
                     DialogResult result = MessageBox.Show("Configuration saved.  Would you like to restart the service to apply the new settings?", "Success", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
                     if (result == DialogResult.Yes)
                     {
-                        sc.Stop();
-                        // Gives the service time to reach Stopped before Start. The window does
-                        // not respond during the wait.
-                        System.Threading.Thread.Sleep(3000);
-                        sc.Start();
+                        try
+                        {
+                            sc.Stop();
+                            // Waits, for at most 30 s, until the service has stopped before Start.
+                            // The window does not respond during the wait.
+                            sc.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                            sc.Start();
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.InnerException != null ? ex.InnerException.Message : ex.Message, "Error");
+                        }
                     }
                 }
             }

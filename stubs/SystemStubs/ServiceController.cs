@@ -1,7 +1,9 @@
 // Stand-in for System.ServiceProcess.ServiceController: Mono has no Windows service control
 // manager, so the work goes to Debian's own service scripts, /etc/init.d/<ServiceName>.
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 
 namespace System.ServiceProcess
 {
@@ -16,7 +18,7 @@ namespace System.ServiceProcess
         Paused = 7
     }
 
-    public class ServiceController
+    public class ServiceController : Component
     {
         private ServiceControllerStatus? status;
 
@@ -39,10 +41,24 @@ namespace System.ServiceProcess
                 throw new InvalidOperationException("Cannot start service " + ServiceName + " on computer '.'.");
         }
 
+        /// <summary>Asks the service to stop and returns at once, as Windows does.</summary>
         public void Stop()
         {
             if (RunScript("stop") != 0)
                 throw new InvalidOperationException("Cannot stop " + ServiceName + " service on computer '.'.");
+        }
+
+        /// <summary>Reads the status again every 250 ms until it is the one asked for.</summary>
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
+        {
+            for (DateTime end = DateTime.UtcNow + timeout; ; Thread.Sleep(250))
+            {
+                status = null;
+                if (Status == desiredStatus)
+                    return;
+                if (DateTime.UtcNow > end)
+                    throw new TimeoutException("Time out has expired and the operation has not been completed.");
+            }
         }
 
         private int RunScript(string command)
