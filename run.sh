@@ -24,7 +24,7 @@ display() {
 
 case "${1:-}" in
   start)
-    display mono 002_CalneVex/bin/Debug/net48/CalneVex.exe
+    display mono CalneVex/bin/Debug/net48/CalneVex.exe
     ;;
   test)
     packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
@@ -44,7 +44,7 @@ case "${1:-}" in
     server=$!
     trap 'kill $server' EXIT
     until (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; do sleep 0.2; done
-    mono 001_GalviLioConnect/example/bin/Debug/net48/Example.exe "127.0.0.1:$port" PS01 example-key "$work/jobs" scanner1
+    mono GalviLioConnect/example/bin/Debug/net48/Example.exe "127.0.0.1:$port" PS01 example-key "$work/jobs" scanner1
     echo "Jobs in the storage folder, and what the stand-in stored:"
     find "$work/jobs" "$work/data/jobs" "$work/data/galvilio/batches" -type f
     ;;
