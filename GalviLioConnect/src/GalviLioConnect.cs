@@ -70,7 +70,7 @@ namespace GalviLioConnect
 
         protected string GetSetSysJSON(string system) {
             if (system != null && system.Length > 0 && !system.Equals("galvilio")) {
-                system = ",\'lc_options\': {\'setsys\':" + JsonConvert.ToString(system.ToString()) + "}";
+                system = ",\'lc_options\': {\'setsys\':" + JsonConvert.ToString(system) + "}";
             }
             else {
                 system = "";

@@ -98,7 +98,7 @@ namespace GalviLioConnect
 
                     if (files[j].filename != null)
                     {
-                        string sJobFileName = Path.GetFileName(files[j].filename.ToString());
+                        string sJobFileName = Path.GetFileName(files[j].filename);
                         printFile.ShortFileName = printFile.FileName = DateTime.Now.ToString("HHmmss") + "-Job_" + files[j].printJobId + "_" + sJobFileName;
                         printFile.FileName = sStorageFolder + printFile.FileName;
                         File.WriteAllBytes(printFile.FileName, decoded);
@@ -106,7 +106,7 @@ namespace GalviLioConnect
 
                     if (files[j].pdfOrientation != null)
                     {
-                        printFile.Orientation = files[j].pdfOrientation.ToString();
+                        printFile.Orientation = files[j].pdfOrientation;
                     }
 
                     if ((files[j].printerQueue == null) || (files[j].printFileType == null) || (files[j].printJobId <= 0))
@@ -116,8 +116,8 @@ namespace GalviLioConnect
 
                        printFile.ServerID = sPrintServerId;
                        printFile.ServerAPIKey = serverAPI;
-                       printFile.PrinterName = files[j].printerQueue.ToString();
-                       printFile.FileType = files[j].printFileType.ToString();
+                       printFile.PrinterName = files[j].printerQueue;
+                       printFile.FileType = files[j].printFileType;
                        printFile.PrinterJobID = files[j].printJobId.ToString();
                        printFiles.Add(printFile);
                 }

@@ -75,8 +75,7 @@ namespace GalviLioConnect
             int i = 0;
             foreach (JToken control in responseData["MBCS"])
             {
-                string entry = (string) control;
-                saMissingBarcodeSupport[i++] = entry;
+                saMissingBarcodeSupport[i++] = (string) control;
             }
             sBatchImportDirectory = responseData.Value<string>("BDIR");
             iBatchSize = responseData.Value<int>("BSIZ");
@@ -91,8 +90,7 @@ namespace GalviLioConnect
                 i=0;
                 foreach (JToken identifier in responseData["IDS"])
                 {
-                    string entry = (string) identifier;
-                    saCompanyIdentifiers[i++] = entry;
+                    saCompanyIdentifiers[i++] = (string) identifier;
                 }
             }
 
@@ -147,7 +145,7 @@ namespace GalviLioConnect
                 }
             }
 
-            int iNumberOfBatchRequests = (int)System.Math.Ceiling((double)ddDocumentData.DocumentCount / (double)iBatchSize);
+            int iNumberOfBatchRequests = (int)System.Math.Ceiling((double)ddDocumentData.DocumentCount / iBatchSize);
             int i;
             for (i = 0;i < iNumberOfBatchRequests;i++)
             {
@@ -166,9 +164,7 @@ namespace GalviLioConnect
                 }
 
                 if (progressUpdateFunction != null) {
-                    float ftemp = (i * iBatchSize + LocalToBatch);
-                    float ftemp2 = ddDocumentData.DocumentCount;
-                    int iProgressPercentage = (int) (ftemp / ftemp2 * 100);
+                    int iProgressPercentage = (int) ((float) (i * iBatchSize + LocalToBatch) / ddDocumentData.DocumentCount * 100);
                     progressUpdateFunction (iProgressPercentage);
                 }
 
