@@ -69,7 +69,7 @@ namespace CalneVex
                 myConfFile = getLogPath() + @"\apiprintconf.conf";
                 // The config file sits in this folder, so the folder must exist before the config
                 // is read or saved. CreateDirectory does nothing if it already exists.
-                DirectoryInfo tempDir = Directory.CreateDirectory(getLogPath());
+                Directory.CreateDirectory(getLogPath());
                 getAppConfig();
                 PopulateInstalledPrintersList();
                 var cts = new CancellationTokenSource();
@@ -147,21 +147,21 @@ namespace CalneVex
         {
             for (int i = 0; i < PrinterSettings.InstalledPrinters.Count; ++i)
             {
-                string default_printer = PrinterSettings.InstalledPrinters[i];
+                string printerName = PrinterSettings.InstalledPrinters[i];
                 // Built-in virtual printers are left out by exact name, or by prefix for OneNote.
-                if (!default_printer.Equals("Microsoft Print to PDF") &&
-                    !default_printer.Equals("Microsoft XPS Document Writer") &&
-                    !default_printer.StartsWith("OneNote") &&
-                    !default_printer.Equals("Fax")
+                if (!printerName.Equals("Microsoft Print to PDF") &&
+                    !printerName.Equals("Microsoft XPS Document Writer") &&
+                    !printerName.StartsWith("OneNote") &&
+                    !printerName.Equals("Fax")
                     )
                 {
-                    ListViewItem item = new ListViewItem(default_printer);
+                    ListViewItem item = new ListViewItem(printerName);
                     try
                     {
                             // Backslashes and quotes are escaped for the WQL string literal. For
                             // example, a network printer name with a leading double backslash must
                             // be doubled to match.
-                            ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT Duplex,Orientation FROM Win32_PrinterConfiguration WHERE Name = '" + default_printer.Replace(@"\", @"\\").Replace("'", @"\'") + "'");
+                            ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT Duplex,Orientation FROM Win32_PrinterConfiguration WHERE Name = '" + printerName.Replace(@"\", @"\\").Replace("'", @"\'") + "'");
                             foreach (ManagementObject mngntObj in query.Get())
                             {
                                 foreach (PropertyData property in mngntObj.Properties)
@@ -180,7 +180,7 @@ namespace CalneVex
                                 break;
                             }
                     }
-                    catch (Exception ex) {}
+                    catch (Exception) {}
                     printerList.Items.Add(item);
                 }
             }
@@ -275,7 +275,7 @@ namespace CalneVex
                 // Only ServerList, LogLevel, LogLocation and KeepPrintFiles are set. The other
                 // fields are serialized as null.
                 appConfig.ServerList = serverList;
-                appConfig.LogLevel = myLoggingLevel.ToString();
+                appConfig.LogLevel = myLoggingLevel;
                 appConfig.LogLocation = "";
                 appConfig.KeepPrintFiles = KeepPrintFiles.Checked ? "Y" : "N";
                 jsonString = JsonSerializer.Serialize(appConfig);
@@ -537,9 +537,9 @@ namespace CalneVex
 
         private void PrintManagement_Click(object sender, EventArgs e)
         {
-            string rundll32 = System.Environment.ExpandEnvironmentVariables(@"%SystemRoot%\system32\mmc.exe");
+            string mmc = System.Environment.ExpandEnvironmentVariables(@"%SystemRoot%\system32\mmc.exe");
             string path = @"C:\Windows\System32\printmanagement.msc";
-            var startInfo = new ProcessStartInfo(rundll32, path);
+            var startInfo = new ProcessStartInfo(mmc, path);
             using (Process process = new Process())
             {
                     process.StartInfo = startInfo;
@@ -799,7 +799,6 @@ namespace CalneVex
             }
         }
 
-        #region Windows Form Designer generated code
         private System.Windows.Forms.Label labelGalviLioServerList;
         private System.Windows.Forms.Label label5;
         private System.Windows.Forms.GroupBox groupBoxStatus;
@@ -1243,7 +1242,6 @@ namespace CalneVex
             this.PerformLayout();
 
         }
-            #endregion
         #endregion
     }
 }
